@@ -29,6 +29,7 @@ public class UIController : MonoBehaviour {
 
     public void Menu()
     {
+        Time.timeScale = 1;
         SceneManager.LoadScene(1);
     }
 
