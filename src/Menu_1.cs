@@ -67,11 +67,11 @@ public class Menu_1 : MonoBehaviour, IPointerClickHandler
         }
         else
         {
-            // With more than one source, index 1 is destroyed and index 0 becomes the player;
-            // which object each is depends on the order FindObjectsOfType returns.
-            Destroy(audioSources[1].gameObject);
+            // With more than one source, this scene's own player is destroyed and the kept one,
+            // at whichever index FindObjectsOfType returns it, becomes the player.
+            Destroy(musicPlayer.gameObject);
 
-            musicPlayer = audioSources[0];
+            musicPlayer = audioSources[0] == musicPlayer ? audioSources[1] : audioSources[0];
 
             musicPlayer.volume = musicLevel.value = PlayerPrefs.GetFloat("MusicVolume");
             musicLevel.onValueChanged.AddListener(delegate (float value)

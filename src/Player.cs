@@ -58,7 +58,7 @@ public class Player : MonoBehaviour {
 
     public void Jump()
     {
-        if(!attack)
+        if(!attack && !jump)
         {
             jump = true;
             animation.CrossFade("Jump");

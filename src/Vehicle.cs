@@ -8,6 +8,7 @@ public class Vehicle : MonoBehaviour {
     public GameObject start;
     public GameObject end;
     private Rigidbody rigidbody;
+    private bool waiting;
 
 	// Use this for initialization
 	void Start () {
@@ -30,7 +31,7 @@ public class Vehicle : MonoBehaviour {
         {
             force.relativeForce = new Vector3(0, 0, 1000);
         }
-        else if(rigidbody.velocity == Vector3.zero)
+        else if(rigidbody.velocity == Vector3.zero && !waiting)
         {
             StartCoroutine(rate());
         }
@@ -41,8 +42,10 @@ public class Vehicle : MonoBehaviour {
     /// </summary>
     IEnumerator rate()
     {
+        waiting = true;
         yield return new WaitForSeconds(2.0f);
         if (rigidbody.velocity == Vector3.zero)
             force.relativeForce = -force.relativeForce;
+        waiting = false;
     }
 }

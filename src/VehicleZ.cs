@@ -8,6 +8,7 @@ public class VehicleZ : MonoBehaviour {
     public GameObject start;
     public GameObject end;
     private Rigidbody rigidbody;
+    private bool waiting;
 
     // Use this for initialization
     void Start()
@@ -32,7 +33,7 @@ public class VehicleZ : MonoBehaviour {
         {
             force.relativeForce = new Vector3(0, 0, 800);
         }
-        else if (rigidbody.velocity == Vector3.zero)
+        else if (rigidbody.velocity == Vector3.zero && !waiting)
         {
             StartCoroutine(rate());
         }
@@ -43,8 +44,10 @@ public class VehicleZ : MonoBehaviour {
     /// </summary>
     IEnumerator rate()
     {
+        waiting = true;
         yield return new WaitForSeconds(2.0f);
         if (rigidbody.velocity == Vector3.zero)
             force.relativeForce = -force.relativeForce;
+        waiting = false;
     }
 }

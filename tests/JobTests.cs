@@ -311,6 +311,8 @@ public class JobTests
 		Rigidbody body = player.GetComponent<Rigidbody>();
 		player.Jump();
 		Assert.Equal(20 / body.mass, body.velocity.y, 3);
+		player.Jump();
+		Assert.Equal(20 / body.mass, body.velocity.y, 3);
 		Input.SetAxis("Vertical", 1);
 		Frames(30);
 		Assert.True(player.transform.position.y > 0.5f);
@@ -413,10 +415,19 @@ public class JobTests
 		body.transform.position = new Vector3(0, 0.75f, 20);
 		body.velocity = Vector3.zero;
 		body.mass = 1e9f;
+		Rigidbody busBody = bus.GetComponent<Rigidbody>();
+		busBody.transform.position = new Vector3(-30, 0.75f, 0);
+		busBody.velocity = Vector3.zero;
+		busBody.mass = 1e9f;
 		Frames(120);
 		Assert.Equal(-1000, car.relativeForce.z);
+		Assert.Equal(-800, bus.relativeForce.z);
 		Frames(1);
 		Assert.Equal(1000, car.relativeForce.z);
+		Assert.Equal(800, bus.relativeForce.z);
+		Frames(1);
+		Assert.Equal(1000, car.relativeForce.z);
+		Assert.Equal(800, bus.relativeForce.z);
 	}
 
 	[Fact]
@@ -444,5 +455,10 @@ public class JobTests
 		Assert.Single(Object.FindObjectsOfType<AudioSource>());
 		menu.musicLevel.value = 0.5f;
 		Assert.Equal(0.5f, kept.volume);
+		SceneManager.LoadScene(1);
+		Engine.components.Remove(kept);
+		Engine.components.Add(kept);
+		Frames(1);
+		Assert.Same(kept, Script<Menu_1>().musicPlayer);
 	}
 }
