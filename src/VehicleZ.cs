@@ -35,14 +35,14 @@ public class VehicleZ : MonoBehaviour {
         }
         else if (rigidbody.velocity == Vector3.zero && !waiting)
         {
-            StartCoroutine(rate());
+            StartCoroutine(ReverseIfStuck());
         }
     }
 
     /// <summary>
     /// If it is still at rest after two seconds between the ends, the push reverses direction.
     /// </summary>
-    IEnumerator rate()
+    IEnumerator ReverseIfStuck()
     {
         waiting = true;
         yield return new WaitForSeconds(2.0f);
