@@ -53,7 +53,7 @@ public class Player : MonoBehaviour {
     /// </summary>
     public void Rise()
     {
-        transform.localEulerAngles = new Vector3(0, 0, 0);
+        transform.localEulerAngles = Vector3.zero;
     }
 
     public void Jump()
